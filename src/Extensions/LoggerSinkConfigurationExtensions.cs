@@ -1,0 +1,19 @@
+using System;
+using Plugin.LogEventSinks;
+using Serilog;
+using Serilog.Configuration;
+using Serilog.Events;
+
+namespace Plugin.Extensions
+{
+    public static class LoggerSinkConfigurationExtensions
+    {
+        /// <summary>
+        /// formatProvider is optional; null is passed through to the sink as is.
+        /// </summary>
+        public static LoggerConfiguration IikoSink(this LoggerSinkConfiguration loggerConfiguration, IFormatProvider formatProvider = null)
+        {
+            return loggerConfiguration.Sink(new IikoSink(formatProvider));
+        }
+    }
+}
