@@ -1,0 +1,88 @@
+// Stand-in for the Sentry sink for Serilog, which no registry serves: it starts the Sentry SDK with
+// the options that its caller fills and hands each log event on to it.
+using System;
+using Sentry;
+using Sentry.Serilog;
+using Serilog.Configuration;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Sentry.Serilog
+{
+    public class SentrySerilogOptions : SentryOptions
+    {
+        public LogEventLevel MinimumBreadcrumbLevel { get; set; }
+        public LogEventLevel MinimumEventLevel { get; set; }
+    }
+
+    public class SentrySink : ILogEventSink, IDisposable
+    {
+        private readonly SentrySerilogOptions _options;
+        private readonly IDisposable _sdk;
+
+        public SentrySink(SentrySerilogOptions options)
+        {
+            _options = options;
+            _sdk = SentrySdk.Init(options);
+        }
+
+        public void Emit(LogEvent logEvent)
+        {
+            var message = logEvent.RenderMessage();
+            if (logEvent.Level >= _options.MinimumEventLevel)
+            {
+                SentrySdk.CaptureEvent(new SentryEvent(logEvent.Exception)
+                {
+                    Message = message,
+                    Level = ToSentryLevel(logEvent.Level)
+                });
+            }
+            else if (logEvent.Level >= _options.MinimumBreadcrumbLevel)
+            {
+                SentrySdk.AddBreadcrumb(message, level: ToBreadcrumbLevel(logEvent.Level));
+            }
+        }
+
+        public void Dispose()
+        {
+            _sdk.Dispose();
+        }
+
+        private static SentryLevel ToSentryLevel(LogEventLevel level)
+        {
+            switch (level)
+            {
+                case LogEventLevel.Information: return SentryLevel.Info;
+                case LogEventLevel.Warning: return SentryLevel.Warning;
+                case LogEventLevel.Error: return SentryLevel.Error;
+                case LogEventLevel.Fatal: return SentryLevel.Fatal;
+                default: return SentryLevel.Debug;
+            }
+        }
+
+        private static BreadcrumbLevel ToBreadcrumbLevel(LogEventLevel level)
+        {
+            switch (level)
+            {
+                case LogEventLevel.Information: return BreadcrumbLevel.Info;
+                case LogEventLevel.Warning: return BreadcrumbLevel.Warning;
+                case LogEventLevel.Error: return BreadcrumbLevel.Error;
+                case LogEventLevel.Fatal: return BreadcrumbLevel.Fatal;
+                default: return BreadcrumbLevel.Debug;
+            }
+        }
+    }
+}
+
+namespace Serilog
+{
+    public static class SentrySinkExtensions
+    {
+        public static LoggerConfiguration Sentry(this LoggerSinkConfiguration loggerConfiguration, Action<SentrySerilogOptions> configure)
+        {
+            var options = new SentrySerilogOptions();
+            configure(options);
+            return loggerConfiguration.Sink(new SentrySink(options));
+        }
+    }
+}
