@@ -126,8 +126,7 @@ namespace Plugin
             {
                 try
                 {
-                    var value = subscriptions.Pop();
-                    value.Dispose();
+                    subscriptions.Pop().Dispose();
                 }
                 catch (InvalidComObjectException)
                 {
