@@ -62,24 +62,24 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", SourceName)
                 .Enrich.WithProperty("ReleaseVersion", ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", ReleaseType)
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = SentryDsn;
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 100;
-                    item.Environment = ReleaseType;
-                    item.Release = ReleaseVersion;
-                    item.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                    options.Dsn = SentryDsn;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100;
+                    options.Environment = ReleaseType;
+                    options.Release = ReleaseVersion;
+                    options.MinimumBreadcrumbLevel = LogEventLevel.Information;
                     // Information and up become breadcrumbs; only Warning and up are sent as
                     // events.
-                    item.MinimumEventLevel = LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", ProjectName);
-                    item.DefaultTags.Add("SourceName", SourceName);
-                    item.DefaultTags.Add("ReleaseVersion", ReleaseVersion);
-                    item.DefaultTags.Add("ReleaseType", ReleaseType);
+                    options.MinimumEventLevel = LogEventLevel.Warning;
+                    options.DefaultTags.Add("ProjectName", ProjectName);
+                    options.DefaultTags.Add("SourceName", SourceName);
+                    options.DefaultTags.Add("ReleaseVersion", ReleaseVersion);
+                    options.DefaultTags.Add("ReleaseType", ReleaseType);
 
-                    AddIikoTags(item);
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
@@ -89,15 +89,15 @@ namespace Plugin
         /// Reads the host terminal and restaurant, so it only works once the plugin context is
         /// available.
         /// </summary>
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal.Name);
+            options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal.Name);
 
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", restaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
 
         #region Implementation of IDisposable
